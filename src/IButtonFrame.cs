@@ -1,0 +1,9 @@
+namespace SolmeTix
+{
+    /// <summary> Кнопка. </summary>
+    public interface IButtonFrame : ICommandFrame
+    {
+        /// <summary> Вызов по длинному клику. </summary>
+        void LongClick();
+    }
+}
