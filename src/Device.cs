@@ -59,13 +59,12 @@ namespace SolmeTix
             if (version.Length == 0)
                 return false;
 
-            // Slot three is Revision and slot four is Build, the reverse of Version's own
-            // Major.Minor.Build.Revision order. Undefined parts read as -1.
+            // Parts in Version's own Major.Minor.Build.Revision order. Undefined parts read as -1.
             var values = new int[] {
                 DefaultDeviceInfo.OSVersion.Major,
                 DefaultDeviceInfo.OSVersion.Minor,
-                DefaultDeviceInfo.OSVersion.Revision,
-                DefaultDeviceInfo.OSVersion.Build};
+                DefaultDeviceInfo.OSVersion.Build,
+                DefaultDeviceInfo.OSVersion.Revision};
 
             // Parts beyond four are ignored, and the first unequal part decides the result.
             for (int i = 0; i < Math.Min(version.Length, values.Length); i++)

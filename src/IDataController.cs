@@ -24,4 +24,11 @@ namespace SolmeTix
         /// </summary>
         Task<N> Load<N>(string key, Func<CancellationToken, Task<N>> loadFunc, CancellationToken token = default);
     }
+
+    /// <summary>
+    /// The data controller of a view and the data holder frame it fills.
+    /// </summary>
+    public interface IDataController<VIEW, FRAME> : IDataController
+    {
+    }
 }

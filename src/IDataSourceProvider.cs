@@ -39,4 +39,11 @@ namespace SolmeTix
         new IEnumerable<T> DataSource { get; }
         new T GetItemAtIndex(int index);
     }
+
+    /// <summary>
+    /// Both sides of a list source of T.
+    /// </summary>
+    public interface IDataSourceProvider<T> : IDataSourceProviderIn<T>, IDataSourceProviderOut<T>
+    {
+    }
 }

@@ -10,5 +10,6 @@ namespace SolmeTix
     {
         IEnumerable<string> Items { get; }
         int SelectedItemIndex { get; set; }
+        string SelectedItem { get; set; }
     }
 }

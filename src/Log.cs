@@ -11,12 +11,9 @@ namespace SolmeTix
             Service<ILogService>.GetInstance().Message(message);
         }
 
-        /// <summary>
-        /// messageType is not passed on to the service.
-        /// </summary>
         public static void Message(string message, LogMessageType messageType)
         {
-            Service<ILogService>.GetInstance().Message(message);
+            Service<ILogService>.GetInstance().Message(message, messageType);
         }
 
         public static void Debug(string message)

@@ -1,12 +1,5 @@
 namespace SolmeTix
 {
-	public interface IProgressBarFrame
-	{
-		int MaxValue { get; set; }
-		int MinValue { get; set; }
-		int Value { get; set; }
-	}
-
 	public class ProgressBarFrame : Frame, IProgressBarFrame
 	{
 		int _value;

@@ -1,12 +1,5 @@
 namespace SolmeTix
 {
-	public interface IProgressIndicatorFrame : IProgressBarFrame
-	{
-		bool IsIndeterminate { get; set; }
-
-		string Text { get; set; }
-	}
-
 	public class ProgressIndicatorFrame : ProgressBarFrame, IProgressIndicatorFrame
 	{
 		bool _isIndeterminate;

@@ -4,15 +4,6 @@ using System.Linq;
 
 namespace SolmeTix
 {
-	public interface IRadioGroupFrame
-	{
-		IEnumerable<string> Items { get; }
-
-		int SelectedItemIndex { get; set; }
-
-		string SelectedItem { get; set; }
-	}
-
 	public class RadioGroupFrame : Frame, IRadioGroupFrame
 	{
 		ObservableCollection<string> _items;

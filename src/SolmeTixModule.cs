@@ -14,6 +14,7 @@ class SolmeTixModule : Module
         batch.Register<ILocationService>(() => new UnavailableLocationService());
         batch.Register<IPrioritySolver>(() => new PrioritySolver());
         batch.Register<IBindingManager>(() => new BindingManager());
+        batch.Register<IContentBuilderService>(() => new ContentBuilder.ContentBuilderService());
         // Replace rather than Register, so a message bus already in the batch is overridden with
         // this one.
         batch.Replace<IMessageBus>(() => new LocalInMemoryMessageBus());

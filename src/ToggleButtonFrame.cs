@@ -3,25 +3,12 @@ using SolmeTix;
 
 namespace SolmeTix
 {
-    public class ToggleButtonFrame : Frame, ICheckBoxFrame
+    /// <summary>
+    /// Its text comes from TextFrame; Checked is Selected.
+    /// </summary>
+    public class ToggleButtonFrame : TextFrame, ICheckBoxFrame
     {
         #region ICheckBoxFrame implementation
-
-        string _text;
-
-        public string Text
-        {
-            get { return _text; }
-            set
-            {
-                // Assigning the same caption again returns early, so listeners are notified only
-                // on an actual change.
-                if (_text == value)
-                    return;
-                _text = value;
-                FirePropertyChanged(nameof(Text));
-            }
-        }
 
         Boolean? ICheckBoxFrame.Checked
         {

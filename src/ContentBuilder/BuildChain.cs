@@ -300,8 +300,8 @@ namespace SolmeTix.ContentBuilder
             arg1 = args[0];
             arg2 = args[1];
             arg3 = args[2];
-            var result = new object[args.Length - 1];
-            Array.Copy(args, 1, result, 0, args.Length - 1);
+            var result = new object[args.Length - 3];
+            Array.Copy(args, 3, result, 0, args.Length - 3);
             return result;
         }
     }

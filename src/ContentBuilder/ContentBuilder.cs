@@ -172,9 +172,8 @@ namespace SolmeTix.ContentBuilder
         //-------------------------------------------------------------------
         bool IBuildPart.IsValidArgumentTypes(Type[] argsTypes, Type resultType)
         {
-            // The arguments are reversed compared with the check below. The part's result type
-            // must be assignable to the requested type, so a Factory<X> serves requests for X's
-            // base types.
+            // The part's result type must be assignable to the requested type, so a Factory<X>
+            // serves requests for X and X's base types.
             if (!IsCompatibleTypes(resultType, this.ResultType, false))
                 return false;
 
@@ -191,8 +190,8 @@ namespace SolmeTix.ContentBuilder
         //-------------------------------------------------------------------
         private static bool IsCompatibleTypes(Type type1, Type type2, bool compatibleIfNull)
         {
-            // In IsValidArgumentTypes, type1 comes from the part and is never null in the shown
-            // overrides. Only type2 can be a null taken from a null argument.
+            // type1 is the type that must accept type2: the requested result type, or the part's
+            // declared argument type. Only type2 can be a null taken from a null argument.
             if (type1 == null && type2 == null)
                 return true;
 
@@ -204,9 +203,9 @@ namespace SolmeTix.ContentBuilder
                 return compatibleIfNull && (!typeInfo1.IsValueType || type1.Name.StartsWith("Nullable"));
 
             var typeInfo2 = type2.GetTypeInfo();
-            // True when a value of type1 can be stored in type2. For an argument, this means the
+            // True when a value of type2 can be stored in type1. For an argument, this means the
             // declared type accepts the runtime type.
-            return typeInfo2.IsAssignableFrom(typeInfo1);
+            return typeInfo1.IsAssignableFrom(typeInfo2);
         }
     }
 

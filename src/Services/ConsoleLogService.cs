@@ -11,5 +11,12 @@ namespace SolmeTix.Services
         {
             Console.WriteLine(message);
         }
+
+        public void Message(string message, LogMessageType messageType) => Message(message);
+        public void Debug(string message) => Message(message);
+        public void Info(string message) => Message(message);
+        public void Warn(string message) => Message(message);
+        public void Error(string message) => Message(message);
+        public void Assert(string message) => Message(message);
     }
 }

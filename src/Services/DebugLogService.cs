@@ -8,5 +8,13 @@ namespace SolmeTix.Services
             // Debug.WriteLine is conditional on DEBUG, so release builds drop this call.
             Debug.WriteLine($"[LogService] {message}");
         }
+
+        // Explicit, so Debug here still names System.Diagnostics.Debug.
+        void ILogService.Message(string message, LogMessageType messageType) => Message(message);
+        void ILogService.Debug(string message) => Message(message);
+        void ILogService.Info(string message) => Message(message);
+        void ILogService.Warn(string message) => Message(message);
+        void ILogService.Error(string message) => Message(message);
+        void ILogService.Assert(string message) => Message(message);
     }
 }

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Threading;
-using SolmeTix.Presentation;
+using SolmeTix;
 
 namespace System
 {

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using SolmeTix.Timer;
+using static SolmeTix.Timer;
 
 namespace System
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using static System.DictionaryExtentionMethods;
 
-namespace SolmeTix.Presentation.Frames
+namespace SolmeTix
 {
 	[DebuggerDisplay("{this}")]
 	public class Frame: IFrame, INotifyPropertyChanged
@@ -21,14 +21,58 @@ namespace SolmeTix.Presentation.Frames
 
 		bool _selected;
 
+		bool _useInversedState;
+
+		List<Action> _cleanupActions;
+
+		int _bindingsCount;
+
+		WeakReference<IFrame> _weakParent;
+
 		public bool KeepExtentions
 		{
 			get { return _keepExtentions; }
+			set { _keepExtentions = value; }
 		}
 
 		public bool Selected
 		{
 			get { return _selected; }
+			set
+			{
+				if (_selected == value)
+					return;
+
+				_selected = value;
+				FirePropertyChanged(nameof(Selected));
+			}
+		}
+
+		/// <summary>
+		/// Shows the frame where its rules hide it and hides it where they show it, e.g. for a
+		/// placeholder driven by the same rules as the frame it stands in for.
+		/// </summary>
+		public bool UseInversedState
+		{
+			get { return _useInversedState; }
+			set
+			{
+				if (_useInversedState == value)
+					return;
+
+				_useInversedState = value;
+				FirePropertyChanged(nameof(UseInversedState));
+				UpdateState();
+			}
+		}
+
+		/// <summary>
+		/// Held weakly, so a child frame does not keep its parent alive.
+		/// </summary>
+		public IFrame WeakParent
+		{
+			get { return _weakParent != null && _weakParent.TryGetTarget(out var parent) ? parent : null; }
+			set { _weakParent = value == null ? null : new WeakReference<IFrame>(value); }
 		}
 
 		public FrameState State
@@ -58,12 +102,21 @@ namespace SolmeTix.Presentation.Frames
 
 			_validatorsStateMap[ruleName] = state;
 
+			UpdateState();
+		}
+
+		void UpdateState()
+		{
 			// The numerically greatest state across all rules wins, never lower than
 			// VisibleEnabled.
 			var temp = FrameState.VisibleEnabled;
 
-			foreach (var s in _validatorsStateMap.Values)
-				temp = (FrameState)Math.Max((int)temp, (int)s);
+			if (_validatorsStateMap != null)
+				foreach (var s in _validatorsStateMap.Values)
+					temp = (FrameState)Math.Max((int)temp, (int)s);
+
+			if (UseInversedState)
+				temp = temp == FrameState.Invisible ? FrameState.VisibleEnabled : FrameState.Invisible;
 
 			State = temp;
 		}
@@ -99,7 +152,7 @@ namespace SolmeTix.Presentation.Frames
 			FireExtentionsChanged();
 		}
 
-		public void Inject<T>(Extentions.FrameExtention<T> extention)
+		public void Inject<T>(FrameExtention<T> extention)
 		{
 			if (_extentions == null)
 				_extentions = new Dictionary<Type, object>();
@@ -111,7 +164,46 @@ namespace SolmeTix.Presentation.Frames
 			FireExtentionsChanged();
 		}
 
+		public void RemoveExtention<T>()
+		{
+			if (_extentions == null || !_extentions.Remove(typeof(T)))
+				return;
+
+			FireExtentionsChanged();
+		}
+
 		public event Action ExtentionsChanged;
+
+		/// <summary>
+		/// Raised when the first view is bound to this frame, and Unbinded when the last one is
+		/// unbound.
+		/// </summary>
+		public event Action Binded;
+
+		public event Action Unbinded;
+
+		internal void CallBinded()
+		{
+			if (_bindingsCount++ == 0)
+				Binded?.Invoke();
+		}
+
+		internal void CallUnbinded()
+		{
+			if (--_bindingsCount == 0)
+				Unbinded?.Invoke();
+		}
+
+		/// <summary>
+		/// Actions run once, in the order given, on the next Cleanup.
+		/// </summary>
+		public void RunWhenCleanup(Action action)
+		{
+			if (_cleanupActions == null)
+				_cleanupActions = new List<Action>();
+
+			_cleanupActions.Add(action);
+		}
 
 		private void FireExtentionsChanged()
 		{
@@ -121,7 +213,7 @@ namespace SolmeTix.Presentation.Frames
 		protected virtual void Cleanup() { }
 
 
-		void ClearExtentions()
+		public void ClearExtentions()
 		{
 			if (_extentions != null)
 				_extentions.Clear();
@@ -136,6 +228,10 @@ namespace SolmeTix.Presentation.Frames
 		{
 			// Subclass cleanup runs first, while add-ons are still reachable.
 			Cleanup();
+
+			var cleanupActions = _cleanupActions;
+			_cleanupActions = null;
+			cleanupActions?.ForEach(x => x());
 
 			if (!KeepExtentions)
 				ClearExtentions();

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolmeTix.Presentation.Frames.Extentions
+namespace SolmeTix
 {
     /// <summary>
     /// Represents frame, wich could be refreshed manualy.

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolmeTix.Presentation.Frames.Extentions
+namespace SolmeTix
 {
     /// <summary>
     /// Represents frame, wich could be scrolled virtualy.
@@ -8,7 +8,7 @@ namespace SolmeTix.Presentation.Frames.Extentions
     public class VirtuallyScrollableFrame : NotifyPropertyChangedBase
     {
         bool _enabled;
-        Action NextPageRequested;
+        public event Action NextPageRequested;
 
         public bool Enabled
         {
