@@ -17,12 +17,12 @@ namespace SolmeTix
         }
 
 
-        public static INetworkService NetworkService()
+        public INetworkService NetworkService()
         {
             return Service<INetworkService>.GetInstance();
         }
 
-        public static ILocationService LocationService()
+        public ILocationService LocationService()
         {
             return Service<ILocationService>.GetInstance();
         }

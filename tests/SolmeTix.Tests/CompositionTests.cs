@@ -10,7 +10,7 @@ public class Greeter(string text) : IGreeter { public string Greet() => text; }
 [Service, Replace] public class ScannedGreeter : IGreeter { public string Greet() => "scanned"; }
 [Service] public class ScannedClock : IClock { public string Now() => "noon"; }
 [Service, Ignore] public class IgnoredClock : IClock { public string Now() => "never"; }
-public class ScanView : View { public string Text; }
+public class ScanView { public string Text; }
 public class ScannedController : BindingController<ScanView, TextFrame>
 {
     protected override void Bind() => View.Text = Frame.Text;

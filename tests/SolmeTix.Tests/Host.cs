@@ -153,6 +153,17 @@ public sealed class Network : INetworkService
     public event Action NetworkStatusChanged { add { } remove { } }
 }
 
+public sealed class Locations(Location location) : ILocationService
+{
+    public LocationServiceState State => LocationServiceState.Available;
+    public Location Location => location;
+    public DateTime LastLocationUpdateTime => DateTime.Now;
+    public Task<Location> TryGetLocation(int timeout) => Task.FromResult(location);
+    public ILocationListener CreateListener() => throw new NotSupportedException();
+    public event Action LocationChanged { add { } remove { } }
+    public event Action StateChanged { add { } remove { } }
+}
+
 public sealed class LogRecorder : ILogService
 {
     public readonly List<string> Lines = new List<string>();

@@ -68,11 +68,31 @@ public class MessagingAndTaskTests
         var faulted = Task.Run(new Func<int>(() => throw new InvalidOperationException("boom")))
             .OnFaultOnUI(ex => handled = ex)
             .OnContinueOnUI(() => continued = true);
-        host.Main.RunUntil(() => continued && faulted.IsCompleted);
+        Assert.Throws<AggregateException>(() => faulted.Wait());
+        host.Main.RunUntil(() => continued);
 
         Assert.IsType<InvalidOperationException>(handled);
         Assert.True(faulted.IsFaulted);
         Assert.Equal("boom", faulted.Exception.GetLowestBaseException().Message);
+    }
+
+    [Fact]
+    public void Awaiting_the_switch_resumes_on_the_main_thread()
+    {
+        var host = Host.Start();
+        async Task<bool> Switch()
+        {
+            await Task.Yield();
+            await TaskDispatchingExtentionMethods.SwitchOffMainThreadAsync();
+            var first = Dispatcher.IsMainThread;
+            await Task.Run(() => { }).ConfigureAwait(false);
+            await AwaitExtensions.SwitchOffMainThreadAsync();
+            return first && Dispatcher.IsMainThread;
+        }
+
+        var resumed = Task.Run(Switch);
+        host.Main.RunUntil(() => resumed.IsCompleted);
+        Assert.True(resumed.Result);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -45,7 +45,7 @@ public class ServiceTests
 
         Assert.Equal("Model-1", Device.Info.Model);
         Assert.Equal("10.3.1.7", Device.Info.SystemVersion);
-        Assert.Same(host.Network, DeviceServices.NetworkService());
+        Assert.Same(host.Network, Device.Services.NetworkService());
     }
 
     [Fact]
@@ -65,9 +65,13 @@ public class ServiceTests
         Assert.Equal(33.965, rect.Center.Longitude, 9);
         Assert.Equal(1.0, LocationHelper.KilometresToLatitudeDegrees(111.19), 2);
 
-        var service = DeviceServices.LocationService();
+        var service = Device.Services.LocationService();
         Assert.Equal(LocationServiceState.NotAvailable, service.State);
         Assert.True(service.TryGetLocation(1000).Result.Undefined);
+
+        var located = new Locations(moscow);
+        Host.Start(batch => batch.Replace<ILocationService>(() => located));
+        Assert.Equal(moscow, Device.Services.LocationService().TryGetLocation(1000).Result);
     }
 
     [Fact]
