@@ -31,7 +31,7 @@ namespace SolmeTix
             Title.Text = title;
             ErrorMessage.Text = errorMessage;
             _onClosed = onClosed;
-            SetState(FrameState.VisibleEnabled, null);
+            this.ShowAndEnable();
         }
 
         public void Show(string errorMessage, Action onClosed)
