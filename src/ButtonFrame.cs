@@ -2,7 +2,7 @@ using System;
 
 namespace SolmeTix
 {
-    public class ButtonFrame : CommandFrame, IButtonFrame
+    public class ButtonFrame : CommandFrame, IButtonFrame, ITextFrame
     {
         string _text;
         public string Text

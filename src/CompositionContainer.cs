@@ -15,9 +15,10 @@ internal class CompositionContainer : ICompositionContainer, IServiceLocator, ID
     public CompositionContainer(IEnumerable<ICompositionPart> parts, IEnumerable<IServiceLocator> externalResolvers)
     {
         _externalResolvers = new List<IServiceLocator>(externalResolvers);
-        // Registers itself so ICompositionContainer and IServiceLocator resolve to this container.
-        parts = parts.AppendItem(new CompositionPart<ICompositionContainer>(() => this))
-            .AppendItem(new CompositionPart<IServiceLocator>(() => this));
+        // Registers itself so ICompositionContainer and IServiceLocator resolve to this container;
+        // NonShared, so Dispose never disposes the container through its own entries.
+        parts = parts.AppendItem(new CompositionPart<ICompositionContainer>(() => this, InstanceManager.NonShared))
+            .AppendItem(new CompositionPart<IServiceLocator>(() => this, InstanceManager.NonShared));
 
         Compose(parts);
     }

@@ -88,14 +88,16 @@ namespace SolmeTix
 
 		public async Task<N> Load<N>(string key, Func<CancellationToken, Task<N>> loadFunc, CancellationToken token = default(CancellationToken))
 		{
-			if (_factory == null)
+			if (_pair == null)
 			{
-				// Loads run on one exclusive scheduler per controller, so continuations that
-				// report results and set frame keys do not overlap each other.
-				_factory = new TaskFactory((_pair = new ConcurrentExclusiveSchedulerPair()).ExclusiveScheduler);
+				// While ExclusiveLoading is true, loads run on one exclusive scheduler per
+				// controller, so continuations that report results and set frame keys do not
+				// overlap each other.
+				_pair = new ConcurrentExclusiveSchedulerPair();
 			}
 
-			var outerTask = await _factory.StartNew(async () => await loadFunc(token).ContinueWith((task) =>
+			var factory = new TaskFactory(ExclusiveLoading ? _pair.ExclusiveScheduler : _pair.ConcurrentScheduler);
+			var outerTask = await factory.StartNew(async () => await loadFunc(token).ContinueWith((task) =>
 				{
 					// A failed or cancelled load rethrows here, wrapped in an AggregateException,
 					// and the frame key is not set.
@@ -122,6 +124,5 @@ namespace SolmeTix
 		}
 
 		private ConcurrentExclusiveSchedulerPair _pair;
-		private TaskFactory _factory;
 	}
 }

@@ -243,8 +243,7 @@ namespace SolmeTix
 
 		public Func<T, bool>? Filter
 		{
-			// Never returns null, so IsFiltered is always true; use the backing field to test
-			// whether a filter is set.
+			// Never returns null; use the backing field to test whether a filter is set.
 			get => _filter ?? NopFilter;
 			set
 			{
@@ -482,7 +481,7 @@ namespace SolmeTix
 		}
 
 		public bool IsGrouped => GetItemCategory != null;
-		public bool IsFiltered => Filter != null;
+		public bool IsFiltered => _filter != null;
 
 		public void Refilter()
 		{

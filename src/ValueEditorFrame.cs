@@ -28,7 +28,7 @@ namespace SolmeTix
                 if (_translationEnabled == value)
                     return;
                 _translationEnabled = value;
-                UpdateDisplayText();
+                UpdateDisplayHint();
                 FirePropertyChanged(nameof(TranslationEnabled));
             }
         }

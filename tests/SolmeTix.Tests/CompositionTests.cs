@@ -5,6 +5,7 @@ namespace SolmeTix.Tests;
 public interface IGreeter { string Greet(); }
 public interface IClock { string Now(); }
 public class Greeter(string text) : IGreeter { public string Greet() => text; }
+public class Held : IDisposable { public int Disposed; public void Dispose() => Disposed++; }
 
 // Found by the assembly scan (J2).
 [Service, Replace] public class ScannedGreeter : IGreeter { public string Greet() => "scanned"; }
@@ -29,6 +30,7 @@ public class CompositionTests
             batch.Register<IClock>(() => new ScannedClock()).NonShared();
             batch.RegisterInstance<object>("one");
             batch.RegisterInstance<object>("two");
+            batch.Register<Held>(() => new Held());
         }
 
         public override void Start() => StartedWith = Container.GetInstance<IGreeter>();
@@ -52,6 +54,10 @@ public class CompositionTests
         Assert.Same(host.Settings, App.Settings);
         Container.PopChildContainer();
         Assert.Equal("replaced", Container.GetInstance<IGreeter>().Greet());
+
+        var held = Container.GetInstance<Held>();
+        Container.GetInstance<ICompositionContainer>().Dispose();
+        Assert.Equal(1, held.Disposed);
     }
 
     [Fact]

@@ -220,8 +220,10 @@ public class FrameTests
         };
         IListFrame untyped = list;
 
+        Assert.False(list.IsFiltered);
         list.Filter = x => x.Group == "fruit";
         Assert.Equal(new[] { apple }, list.DataSource);
+        Assert.True(list.IsFiltered);
         list.DataSource.Add(pear);
         Assert.Equal(2, ((IDataSourceProvider)list).ItemsCount);
         Assert.True(untyped.IsGrouped);

@@ -86,6 +86,12 @@ public class PageTests
         Assert.ThrowsAny<Exception>(() => failed.Result);
         Assert.False(page.HasKey("broken"));
 
+        controller.ExclusiveLoading = false;
+        var both = new CountdownEvent(2);
+        Func<CancellationToken, Task<bool>> meetTheOther = token => { both.Signal(); return Task.FromResult(both.Wait(5000)); };
+        var first = controller.Load("first", meetTheOther);
+        Assert.True(controller.Load("second", meetTheOther).Result && first.Result);
+
         manager.Unbind(view);
         Assert.Equal(new[] { "open PageVM", "close PageVM" }, analytics.Events);
     }

@@ -133,9 +133,13 @@ public class ServiceTests
         Host.Start(batch => batch.RegisterInstance<ILanguageService>(language));
         var text = new TextFrame { Text = "hello" };
         var editor = new TextEditorFrame { Hint = "name" };
+        var button = new ButtonFrame { Text = "hello" };
+        var amount = new ValueEditorFrame<int>(int.Parse) { Hint = "name" };
         var manager = Container.GetInstance<IBindingManager>();
         manager.Bind(new View(), text);
         manager.Bind(new View(), editor);
+        manager.Bind(new View(), button);
+        manager.Bind(new View(), amount);
         Assert.Equal("privet", text.DisplayText);
         Assert.Equal("imya", editor.DisplayHint);
 
@@ -144,7 +148,11 @@ public class ServiceTests
         Language.CurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
         Assert.Equal("bonjour", text.DisplayText);
         Assert.Equal("nom", editor.DisplayHint);
+        Assert.Equal("bonjour", button.DisplayText);
         Assert.Equal("fr-FR", Language.CurrentCulture.Name);
+        Assert.Equal("nom", amount.DisplayHint);
+        amount.TranslationEnabled = false;
+        Assert.Equal("name", amount.DisplayHint);
 
         Language.TranslationEnabled = false;
         Assert.False(Language.TranslationEnabled);
