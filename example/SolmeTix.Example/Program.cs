@@ -106,8 +106,8 @@ sealed class ConsoleViewController : BindingController<ConsoleView, IFrame>
     {
         var shown = Frame switch
         {
-            ITextFrame text => text.DisplayText,
             ButtonFrame button => $"[{button.DisplayText}]",
+            ITextFrame text => text.DisplayText,
             IDataSourceProvider list => string.Join(", ", list.DataSource.Cast<object>()),
             _ => Frame.ToString(),
         };
