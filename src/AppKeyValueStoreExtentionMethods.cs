@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Globalization;
 
 namespace SolmeTix;
 
@@ -21,9 +22,9 @@ public static class AppKeyValueStoreExtentionMethods
         }
         else
         {
-            // Uses ToString with no format or culture, so doubles and dates round-trip only if the
-            // reading culture matches.
-            self[key] = value?.ToString();
+            // Uses ToString with no format or culture, so doubles round-trip only if the reading
+            // culture matches. Dates take the round-trip format, which keeps fractions and kind.
+            self[key] = value is DateTime date ? date.ToString("o") : value?.ToString();
         }
     }
 
@@ -91,7 +92,7 @@ public static class AppKeyValueStoreExtentionMethods
             return false;
         }
 
-        return DateTime.TryParse(valueStr, out value);
+        return DateTime.TryParse(valueStr, null, DateTimeStyles.RoundtripKind, out value);
     }
 
     public static bool TryGetBoolean(this IAppKeyValueStore self, string key, out bool value)
@@ -187,7 +188,7 @@ public static class AppKeyValueStoreExtentionMethods
             return null;
         }
 
-        if (DateTime.TryParse(valueStr, out DateTime value))
+        if (DateTime.TryParse(valueStr, null, DateTimeStyles.RoundtripKind, out DateTime value))
         {
             return value;
         }

@@ -17,6 +17,7 @@ namespace SolmeTix
         where VIEW : class
     {
         List<Action> _unbindActions;
+        readonly object _unbindActionsLock = new object();
         bool _unbinding;
         WeakReference _view;
         CancellationTokenSource _cts;
@@ -36,8 +37,8 @@ namespace SolmeTix
         {
             get
             { 
-                // This turns false once the view is collected, and then unbind is skipped, along
-                // with its cleanup actions.
+                // This turns false once the view is collected; unbind still runs the cleanup
+                // actions.
                 return View != null;
             }
         }
@@ -129,7 +130,7 @@ namespace SolmeTix
         {
             // The _unbinding flag stops re-entrant unbinds started from Unbind overrides or
             // cleanup actions.
-            if (!IsBinded)
+            if (_view == null)
                 return;
             if (_unbinding)
                 return;
@@ -145,17 +146,21 @@ namespace SolmeTix
             {
                 Unbind ();
 
-                if (_unbindActions != null)
+                // Held while the actions run, so an async bind adds its actions before or after.
+                lock (_unbindActionsLock)
                 {
-                    // Actions run in reverse order, so later subscriptions are undone first. An
-                    // exception stops the remaining actions and leaves the view attached.
-                    for(int i = _unbindActions.Count - 1; i >=0 ; i--) 				
-                        _unbindActions[i].Invoke();
-                    _unbindActions = null;
-                }
+                    if (_unbindActions != null)
+                    {
+                        // Actions run in reverse order, so later subscriptions are undone first. An
+                        // exception stops the remaining actions and leaves the view attached.
+                        for(int i = _unbindActions.Count - 1; i >=0 ; i--) 				
+                            _unbindActions[i].Invoke();
+                        _unbindActions = null;
+                    }
 
-                _view.Target = null;
-                _view = null;
+                    _view.Target = null;
+                    _view = null;
+                }
             }
             finally 
             {
@@ -166,14 +171,23 @@ namespace SolmeTix
         #endregion
 
         /// <summary>
-        /// Not synchronized. It should be called from the thread that binds and unbinds.
+        /// Safe from an async bind's thread. After unbind the action runs at once.
         /// </summary>
         public void RunWhenUnbind(Action unbindAction)
         {
-            if (_unbindActions == null)
-                _unbindActions = new List<Action> ();
+            lock (_unbindActionsLock)
+            {
+                if (_view != null)
+                {
+                    if (_unbindActions == null)
+                        _unbindActions = new List<Action> ();
 
-            _unbindActions.Add (unbindAction);
+                    _unbindActions.Add (unbindAction);
+                    return;
+                }
+            }
+
+            unbindAction();
         }
 
         public void SubscribeOnItemPropertyChanged(INotifyCollectionChanged collection, PropertyChangedEventHandler itemChangedEventHandler)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 
@@ -13,6 +14,10 @@ namespace SolmeTix
 	{
 		private INotifyCollectionChanged _collection;
 		private PropertyChangedEventHandler _eventHandler;
+		/// <summary>
+		/// The items subscribed to; a Reset comes after the items are gone from the collection.
+		/// </summary>
+		private readonly List<INotifyPropertyChanged> _items = new List<INotifyPropertyChanged>();
 
 		public CollectionObserver(INotifyCollectionChanged collection, PropertyChangedEventHandler eventHandler)
 		{
@@ -35,6 +40,7 @@ namespace SolmeTix
 			if (observableItem != null)
 			{
 				observableItem.PropertyChanged += _eventHandler;
+				_items.Add(observableItem);
 			}
 		}
 
@@ -44,6 +50,7 @@ namespace SolmeTix
 			if (observableItem != null)
 			{
 				observableItem.PropertyChanged -= _eventHandler;
+				_items.Remove(observableItem);
 			}
 		}
 
@@ -75,8 +82,8 @@ namespace SolmeTix
 					break;
 				case NotifyCollectionChangedAction.Move:
 					return;
-				// Reset carries no old items, so everything is resubscribed from the collection's
-				// current contents.
+				// Reset carries no old items, so the subscribed items are dropped and the
+				// collection's current contents subscribed.
 				case NotifyCollectionChangedAction.Reset:
 					Unbind();
 					Bind();
@@ -108,13 +115,7 @@ namespace SolmeTix
 		{
 			_collection.CollectionChanged -= OnCollectionChanged;
 
-			var enumerable = _collection as IEnumerable;
-			if (enumerable == null)
-			{
-				return;
-			}
-
-			foreach (var item in enumerable)
+			foreach (var item in _items.ToArray())
 			{
 				UnsubscribePropertyChanged(item);
 			}

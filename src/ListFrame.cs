@@ -108,8 +108,8 @@ namespace SolmeTix
 		#region Selection
 		public T[]? SelectedItems
 		{
-			// Indexes resolve against the visible (filtered) collection, so a selection can point
-			// at different items after a refilter.
+			// Indexes resolve against the visible (filtered) collection, so a refilter drops the
+			// selection.
 			get => _selectedItemsIndexes?.Select(x => SafeDataSource[x]).ToArray() ?? Enumerable.Empty<T>() as T[];
 			set
 			{
@@ -163,7 +163,8 @@ namespace SolmeTix
 					return;
 				}
 
-				_selectedItemsIndexes = value == null ? null : new[] { SafeDataSource.IndexOf(value) };
+				// An item that is not in the visible collection selects nothing.
+				_selectedItemsIndexes = value == null || !SafeDataSource.Contains(value) ? null : new[] { SafeDataSource.IndexOf(value) };
 
 				FirePropertyChanged(nameof(SelectedItem));
 				FirePropertyChanged(nameof(SelectedItems));
@@ -256,6 +257,9 @@ namespace SolmeTix
 				UpdateVisibleDataSource();
 				FirePropertyChanged(nameof(Filter));
 				FirePropertyChanged(nameof(DataSource));
+				FirePropertyChanged(nameof(SelectedItem));
+				FirePropertyChanged(nameof(SelectedItems));
+				FirePropertyChanged(nameof(SelectedItemsIndexes));
 			}
 		}
 		#endregion
@@ -265,6 +269,9 @@ namespace SolmeTix
 			// The old view is unhooked first; otherwise a discarded copy would keep writing into
 			// the source.
 			if (_visibleDataSource != null) _visibleDataSource.CollectionChanged -= OnVisibleCollectionChanged;
+
+			// Stored indexes refer to the old view, so the selection is dropped.
+			_selectedItemsIndexes = null;
 
 			if (_filter == null)
 			{
@@ -328,6 +335,12 @@ namespace SolmeTix
 			// copied back into the source.
 			_blockVisibleCollectionEvent = true;
 
+			// A Reset (Clear) carries no old items.
+			if (e.Action == NotifyCollectionChangedAction.Reset)
+			{
+				_visibleDataSource.Clear();
+			}
+
 			if (e.OldItems != null)
 			{
 				for (var i = 0; i < e.OldItems.Count; i++)
@@ -361,6 +374,14 @@ namespace SolmeTix
 			}
 
 			_blockInternalCollectionEvent = true;
+			if (e.Action == NotifyCollectionChangedAction.Reset)
+			{
+				foreach (var item in _internalDataSource.Where(Filter).ToList())
+				{
+					_internalDataSource.Remove(item);
+				}
+			}
+
 			if (e.OldItems != null)
 			{
 				for (var i = 0; i < e.OldItems.Count; i++)
@@ -488,6 +509,9 @@ namespace SolmeTix
 			UpdateVisibleDataSource();
 			FirePropertyChanged(nameof(Filter));
 			FirePropertyChanged(nameof(DataSource));
+			FirePropertyChanged(nameof(SelectedItem));
+			FirePropertyChanged(nameof(SelectedItems));
+			FirePropertyChanged(nameof(SelectedItemsIndexes));
 		}
 
 		public void SoftRefilter()
@@ -513,9 +537,9 @@ namespace SolmeTix
 		void IListFrameOut<T>.SetCategorySelector(Func<T, string?>? selector) => GetItemCategory = selector;
 		void IListFrameOut<T>.SetItemStyleSelector(Func<T, string?>? selector) => GetItemStyleType = selector;
 		void IListFrameOut<T>.SetItemIdSelector(Func<T, long>? selector) => GetItemId = selector;
-		T IDataSourceProviderOut<T>.GetItemAtIndex(int index) => DataSource[index];
+		T IDataSourceProviderOut<T>.GetItemAtIndex(int index) => SafeDataSource[index];
 
-		int IDataSourceProviderIn<T>.IndexOf(T item) => DataSource.IndexOf(item);
+		int IDataSourceProviderIn<T>.IndexOf(T item) => SafeDataSource.IndexOf(item);
 
 
 		void IListFrameOut<T>.SetCategoryStyleSelector(Func<string, string?>? selector) => GetCategoryStyle = selector;
@@ -556,7 +580,7 @@ namespace SolmeTix
 
 		public override string ToString() =>
 			$"[ListFrame<{typeof(T)}>: " +
-				$"ElementsCount={DataSource.Count}, " +
+				$"ElementsCount={SafeDataSource.Count}, " +
 				$"State={State}, " +
 				$"IsGrouped={IsGrouped}, " +
 				$"SelectedItemIndexes={string.Join(",", SelectedItemsIndexes.Select(x => x.ToString()))}, " +

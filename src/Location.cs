@@ -50,7 +50,7 @@ public struct Location : IEquatable<Location>
             return false;
         }
 
-        return other.Latitude == Latitude && other.Longitude == Longitude;
+        return other.Latitude.Equals(Latitude) && other.Longitude.Equals(Longitude);
     }
 
     public override int GetHashCode() => Latitude.GetHashCode() ^ Longitude.GetHashCode();

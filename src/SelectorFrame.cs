@@ -188,7 +188,7 @@ namespace SolmeTix
                 return null;
             // SingleOrDefault throws if two options hold equal values, so option values must be
             // unique.
-            var option = this.Items.Select(x => new { Value = x.Value, DisplayText = x.DisplayText }).ToArray().SingleOrDefault(x => x.Value.Equals(value));
+            var option = this.Items.Select(x => new { Value = x.Value, DisplayText = x.DisplayText }).ToArray().SingleOrDefault(x => ValueEquator<T>.IsEquals(x.Value, value));
             return option == null ? value.ToString() : option.DisplayText;
         }
 

@@ -38,9 +38,8 @@ namespace SolmeTix
 
         public override int GetHashCode()
         {
-            // Throws NullReferenceException when the value is null, for example a default instance
-            // with a reference T.
-            return _value.GetHashCode();
+            // A null value, for example in a default instance with a reference T, hashes to 0.
+            return _value == null ? 0 : _value.GetHashCode();
         }
 
         public override bool Equals(object obj)

@@ -122,9 +122,9 @@ namespace SolmeTix
                 // Text follows Value through the formatter. For example, setting 5 with the
                 // default formatter gives "5".
                 _text = this.ValueToString(_value);
-                if (_oldText == _text)
-                    return;
-                FirePropertyChanged(nameof(Text));
+                // The display text follows Value even when the text is unchanged, as after typing.
+                if (_oldText != _text)
+                    FirePropertyChanged(nameof(Text));
                 UpdateDisplayText();
             }
         }

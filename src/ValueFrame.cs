@@ -75,11 +75,10 @@ namespace SolmeTix
                 if (this._valueToString == value)
                     return;
                 _valueToString = value ?? DefaultValueToString;
-                // Text is announced before it has been recomputed, so handlers that run during
-                // this call still read the old text.
+                // Text is recomputed before it is announced, so handlers read the new text.
+                _text = this._valueToString(this.Value);
                 FirePropertyChanged(nameof(Text));
                 FirePropertyChanged(nameof(ValueToString));
-                _text = this._valueToString(this.Value);
                 UpdateDisplayText();
             }
         }

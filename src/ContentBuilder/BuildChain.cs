@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -29,12 +30,12 @@ namespace SolmeTix.ContentBuilder
         /// Outer key is the node's runtime type, or _nullNodeKey for a null node. Inner key is
         /// built from the extra arguments.
         /// </summary>
-        private readonly Dictionary<object, Dictionary<BuilderArgumentsKey, IBuildPart[]>> _contentBuilderMap = new Dictionary<object, Dictionary<BuilderArgumentsKey, IBuildPart[]>>();
+        private readonly ConcurrentDictionary<object, ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>> _contentBuilderMap = new ConcurrentDictionary<object, ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>>();
         /// <summary>
         /// Outer key is the requested result type. Unlike _contentBuilderMap, the node takes no
         /// part in this key.
         /// </summary>
-        private readonly Dictionary<object, Dictionary<BuilderArgumentsKey, IBuildPart[]>> _factoryMap = new Dictionary<object, Dictionary<BuilderArgumentsKey, IBuildPart[]>>();
+        private readonly ConcurrentDictionary<object, ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>> _factoryMap = new ConcurrentDictionary<object, ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>>();
         //-----------------------------------------------------------------------
         public BuildChain(string context, IEnumerable<IBuildPart> parts, bool ordered)
         {
@@ -145,14 +146,14 @@ namespace SolmeTix.ContentBuilder
             if (map == null)
             {
                 // Checked again under the lock so that two threads filling the same result type
-                // don't both add it. Add would throw on the second one.
+                // share one map. Reads take no lock, so the maps are concurrent ones.
                 lock (this._factoryMap)
                 {
                     map = this._factoryMap.GetOrDefault(resultType);
                     if (map == null)
                     {
-                        map = new Dictionary<BuilderArgumentsKey, IBuildPart[]>();
-                        this._factoryMap.Add(resultType, map);
+                        map = new ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>();
+                        this._factoryMap.TryAdd(resultType, map);
                     }
                 }
             }
@@ -181,7 +182,7 @@ namespace SolmeTix.ContentBuilder
                         // Keeps the _parts order, so the priority order carries over to every
                         // cached list.
                         result = arr.Count > 0 ? arr.ToArray() : _emptyParts;
-                        map.Add(argsKey, result);
+                        map.TryAdd(argsKey, result);
                     }
                 }
             }
@@ -201,8 +202,8 @@ namespace SolmeTix.ContentBuilder
                     map = this._contentBuilderMap.GetOrDefault(key);
                     if (map == null)
                     {
-                        map = new Dictionary<BuilderArgumentsKey, IBuildPart[]>();
-                        this._contentBuilderMap.Add(key, map);
+                        map = new ConcurrentDictionary<BuilderArgumentsKey, IBuildPart[]>();
+                        this._contentBuilderMap.TryAdd(key, map);
                     }
                 }
             }
@@ -231,7 +232,7 @@ namespace SolmeTix.ContentBuilder
                                 arr.Add(part);
                         }
                         result = arr.Count > 0 ? arr.ToArray() : _emptyParts;
-                        map.Add(argsKey, result);
+                        map.TryAdd(argsKey, result);
                     }
                 }
             }

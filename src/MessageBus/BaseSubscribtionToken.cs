@@ -65,7 +65,7 @@ namespace SolmeTix.MessageBus
             }
         }
 
-        public override bool IsAlive { get { return _weakReference.IsAlive; } }
+        public override bool IsAlive { get { return _method.IsStatic || _weakReference.IsAlive; } }
 
         private static void Nop(T message)
         {

@@ -184,7 +184,7 @@ namespace System
 					// An open definition passed as the type itself returns its generic parameters.
 					if (item == genericBase)
 					{
-						return itemInfo.GenericTypeArguments;
+						return itemInfo.GenericTypeParameters;
 					}
 					if (item.GetGenericTypeDefinition() == genericBase)
 					{

@@ -144,6 +144,13 @@ public class BindingTests
         Assert.Equal(new[] { "property Selected", "value", "item", "collection", "data source", "data source", "event", "bus" }, controller.Seen);
 
         controller.Seen.Clear();
+        var cleared = frame.Items[0];
+        frame.Items.Clear();
+        cleared.Value++;
+        Assert.Equal(new[] { "collection" }, controller.Seen);
+        frame.Items.Add(cleared);
+
+        controller.Seen.Clear();
         manager.Unbind(view);
         ChangeEverything();
         Assert.Equal(new[] { "unbind" }, controller.Seen);
@@ -197,6 +204,38 @@ public class BindingTests
         Container.GetInstance<IBindingManager>().Bind(new View(), new TextFrame());
         host.Main.RunUntil(() => controller.Faults.Count == 1);
         Assert.Equal("bind failed", controller.Faults[0].Message);
+    }
+
+    class LateAsyncController : BindingController<View, TextFrame>
+    {
+        public readonly ManualResetEventSlim Started = new ManualResetEventSlim(), Go = new ManualResetEventSlim(), Done = new ManualResetEventSlim();
+        public int Changes;
+        protected override bool NeedAsyncBind => true;
+        protected override void Bind()
+        {
+            Started.Set();
+            Go.Wait(5000);
+            SubscribeOnPropertyChanged(Frame, name => Changes++);
+            Done.Set();
+        }
+    }
+
+    [Fact]
+    public void An_async_bind_that_ends_after_unbind_leaves_no_subscription()
+    {
+        var controller = new LateAsyncController();
+        Host.Start(batch => batch.RegisterController(() => controller));
+        var manager = Container.GetInstance<IBindingManager>();
+        var view = new View();
+        var frame = new TextFrame();
+
+        manager.Bind(view, frame);
+        Assert.True(controller.Started.Wait(5000));
+        manager.Unbind(view);
+        controller.Go.Set();
+        Assert.True(controller.Done.Wait(5000));
+        frame.Text = "changed";
+        Assert.Equal(0, controller.Changes);
     }
 
     [Fact]

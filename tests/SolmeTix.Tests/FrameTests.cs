@@ -140,6 +140,8 @@ public class FrameTests
         Assert.Equal("7", ((ITextFrame)number).Text);
         number.Value = 12;
         Assert.Equal("12", number.DisplayText);
+        ((ITextEditorFrame)number).Text = "8";
+        Assert.Equal("8", number.DisplayText);
         Assert.Throws<ArgumentNullException>(() => new ValueEditorFrame<int>(null));
     }
 
@@ -176,6 +178,10 @@ public class FrameTests
         selector.SelectedItemIndex = 10;
         Assert.Equal(1, selector.SelectedItemIndex);
         Assert.Throws<ArgumentOutOfRangeException>(() => selector.Value = 3);
+        var names = new SelectorFrame<string> { Items = new ObservableCollection<SelectorOption<string>> { new(null, "none"), new("a", "A") } };
+        names.Value = "a";
+        Assert.Equal("A", names.DisplayText);
+        Assert.Single(new HashSet<SelectorOption<string>> { default, new(null, "none") });
 
         var radio = new RadioGroupFrame();
         radio.Items.Add("a");
@@ -194,8 +200,11 @@ public class FrameTests
         var value = new ValueFrame<int>();
         ((IValueFrame)value).Text = "42";
         Assert.Equal(42, value.Value);
+        var texts = new List<string>();
+        value.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(value.Text)) texts.Add(value.Text); };
         value.ValueToString = x => $"#{x}";
         Assert.Equal("#42", value.DisplayText);
+        Assert.Equal(new[] { "#42" }, texts);
     }
 
     class Item(string name, string group)
@@ -232,6 +241,10 @@ public class FrameTests
 
         list.SelectedItemsIndexes = new[] { 1 };
         Assert.Same(pear, list.SelectedItem);
+        list.Filter = x => x.Name == "apple";
+        Assert.Null(list.SelectedItem);
+        list.SelectedItem = pear;
+        Assert.Null(list.SelectedItem);
         Assert.Throws<IndexOutOfRangeException>(() => list.SelectedItemsIndexes = new[] { 5 });
         list.SelectedItem = null;
         Assert.Empty(list.SelectedItems);
@@ -242,7 +255,15 @@ public class FrameTests
         Assert.Same(pear, clicked);
 
         list.Filter = null;
-        Assert.Equal(new[] { apple, carrot, pear }, list.DataSource);
+        var source = list.DataSource;
+        Assert.Equal(new[] { apple, carrot, pear }, source);
+
+        list.Filter = x => x.Group == "fruit";
+        list.DataSource.Clear();
+        Assert.Equal(new[] { carrot }, source);
+        source.Add(apple);
+        source.Clear();
+        Assert.Empty(list.DataSource);
     }
 
     [Fact]

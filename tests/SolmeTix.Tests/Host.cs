@@ -148,7 +148,8 @@ public sealed class DeviceInfo : IDeviceInfo
 public sealed class Network : INetworkService
 {
     public NetworkStatus Status = NetworkStatus.WiFi;
-    public Task<NetworkStatus> GetNetworkStatus() => Task.FromResult(Status);
+    public Exception Fault;
+    public Task<NetworkStatus> GetNetworkStatus() => Fault == null ? Task.FromResult(Status) : Task.FromException<NetworkStatus>(Fault);
     public NetworkStatus LastKnownNetworkStatus => Status;
     public event Action NetworkStatusChanged { add { } remove { } }
 }

@@ -12,6 +12,9 @@ public class MessagingAndTaskTests
         public void On(Ping ping) => received.Add("weak " + ping.Text);
     }
 
+    static readonly List<string> StaticReceived = new List<string>();
+    static void OnStatic(Ping ping) => StaticReceived.Add("static " + ping.Text);
+
     [Fact]
     public void Message_bus_delivers_to_strong_weak_and_main_thread_subscribers()
     {
@@ -33,6 +36,13 @@ public class MessagingAndTaskTests
         host.Main.Drain();
         Assert.Equal(new[] { "strong a", "weak a", "main a", "weak b", "main b" }, received);
         GC.KeepAlive(receiver);
+
+        // The library's other bus holds a static handler weakly too.
+        var bus = new SolmeTix.MessageBus.InMemoryMessageBus();
+        StaticReceived.Clear();
+        bus.SubscribeOn<Ping>(OnStatic, false, SubscribtionCallingThread.Unspecified);
+        bus.Publish(new Ping("c"));
+        Assert.Equal(new[] { "static c" }, StaticReceived);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -177,6 +177,12 @@ public class PageTests
         Assert.True(page.DataLoadErrorPanel.IsVisible());
         Assert.Equal("Не удалось установить соединение с сервером", page.DataLoadErrorPanel.ErrorMessage.Text);
 
+        host.Network.Fault = new Exception("no network service");
+        ((ICommandFrame)page.DataLoadErrorPanel.RetryCommand).Execute();
+        Assert.Equal("no network service", page.DataLoadErrorPanel.ErrorMessage.Text);
+        Assert.False(page.DataLoadingIndicator.Exists);
+
+        host.Network.Fault = null;
         host.Network.Status = NetworkStatus.WiFi;
         ((ICommandFrame)page.DataLoadErrorPanel.RetryCommand).Execute();
         Assert.Equal(new[] { "cached", "fresh" }, shown);

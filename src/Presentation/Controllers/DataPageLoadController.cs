@@ -76,7 +76,24 @@ namespace SolmeTix.Presentation.Controllers
 
             // The network check runs even after a cache hit, so cached data is always followed by
             // a server request when online.
-            NetworkStatus nStatus = await Service<INetworkService>.GetInstance ().GetNetworkStatus ();
+            NetworkStatus nStatus;
+            try
+            {
+                nStatus = await Service<INetworkService>.GetInstance ().GetNetworkStatus ();
+            }
+            catch (Exception ex)
+            {
+                // A failed check is a failed load.
+                HideLoadingIndicator ();
+
+                if (Refreshing)
+                {
+                    EndRefresh (false);
+                }
+
+                OnDownloadFromServerFailed (ex);
+                return;
+            }
 
             // When offline the error panel is shown even if cached data was displayed.
             if (!IgnoreNetworkStatus && nStatus == NetworkStatus.Disconnected) 

@@ -13,6 +13,7 @@ namespace SolmeTix
         DateTime _lastRefreshTime;
         public DateTime LastRefreshTime
         {
+            get { return _lastRefreshTime; }
             set
             {
                 _lastRefreshTime = value;
@@ -79,6 +80,9 @@ namespace SolmeTix
         {
             if (_timeout <= 0)
                 return;
+
+            // A refresh started again replaces the running one's timer.
+            DisposeTimer();
 
             // On expiry it clears the running flag first, so a late EndRefresh is ignored and only
             // Timeout is reported.
