@@ -254,12 +254,7 @@ namespace SolmeTix
 				}
 
 				_filter = value;
-				UpdateVisibleDataSource();
-				FirePropertyChanged(nameof(Filter));
-				FirePropertyChanged(nameof(DataSource));
-				FirePropertyChanged(nameof(SelectedItem));
-				FirePropertyChanged(nameof(SelectedItems));
-				FirePropertyChanged(nameof(SelectedItemsIndexes));
+				Refilter();
 			}
 		}
 		#endregion
