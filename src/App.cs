@@ -8,17 +8,17 @@ namespace SolmeTix
         /// Resolved from the container on every access and never cached, so registration must
         /// happen before first use.
         /// </summary>
-        static IApplicationInfo Manager => Container.GetInstance<IApplicationInfo>();
+        static IApplicationInfo ApplicationInfo => Container.GetInstance<IApplicationInfo>();
 
         public static IAppKeyValueStore Settings => Container.GetInstance<IAppKeyValueStore>();
-        public static string InstallId => Manager.InstallId;
-        public static string PackageName => Manager.PackageName;
-        public static string Name => Manager.Name;
-        public static string DisplayName => Manager.DisplayName;
-        public static Version Version => Manager.Version;
+        public static string InstallId => ApplicationInfo.InstallId;
+        public static string PackageName => ApplicationInfo.PackageName;
+        public static string Name => ApplicationInfo.Name;
+        public static string DisplayName => ApplicationInfo.DisplayName;
+        public static Version Version => ApplicationInfo.Version;
         /// <summary>
         /// Version.Build is -1 when the version string has only major and minor parts.
         /// </summary>
-        public static int BuildNumber => Manager.Version.Build;
+        public static int BuildNumber => ApplicationInfo.Version.Build;
     }
 }

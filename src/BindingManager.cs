@@ -62,10 +62,10 @@ namespace SolmeTix
 			{
 				try
 				{
-					binding = new Binding();
+					var newBinding = new Binding();
 					// Registered before controllers run, so code called from a controller's Bind
 					// already sees this view as bound.
-					_bindings[view] = (Binding)binding;
+					_bindings[view] = newBinding;
 
 					var viewType = view.GetType();
 					var frameType = frame.GetType();
@@ -77,7 +77,7 @@ namespace SolmeTix
 
 					var factories = GetFactories(viewType, frameType);
 
-					((Binding)binding).Bind(view, frame, factories);
+					newBinding.Bind(view, frame, factories);
 				}
 				finally
 				{
@@ -145,14 +145,12 @@ namespace SolmeTix
 			}
 
 			// Linear scan over all bindings, compared with Equals rather than by reference.
-			var bindings = _bindings.Where(x => Equals(x.Value.Frame, frame)).Select(x => x.Value).ToArray();
-			return bindings;
+			return _bindings.Where(x => Equals(x.Value.Frame, frame)).Select(x => x.Value).ToArray();
 		}
 
 		public IBinding[] GetAllBindings()
 		{
-			var bindings = _bindings.Values.ToArray();
-			return bindings;
+			return _bindings.Values.ToArray();
 		}
 
 		private IControllerFactory[] GetFactories(Type viewType, Type frameType)
@@ -161,7 +159,7 @@ namespace SolmeTix
 			IControllerFilter filter = null;
 			// The filter is read on each call, but the result is cached per type pair, so a filter
 			// registered later does not affect pairs already cached.
-			if (filter == null && Container.HasEntry<IControllerFilter>())
+			if (Container.HasEntry<IControllerFilter>())
 			{
 				filter = Service<IControllerFilter>.GetInstance();
 			}
@@ -196,9 +194,7 @@ namespace SolmeTix
 				return true;
 			}
 
-			var skip = filter.Skip(factory.ControllerType, viewType, frameType);
-
-			return !skip;
+			return !filter.Skip(factory.ControllerType, viewType, frameType);
 		}
 
 		public Type[] GetOrderedControllerTypes(object view, object frame)
@@ -215,8 +211,7 @@ namespace SolmeTix
 
 			var viewType = view.GetType();
 			var frameType = frame.GetType();
-			var types = this.GetFactories(viewType, frameType).Select(x => x.ControllerType).ToArray();
-			return types;
+			return this.GetFactories(viewType, frameType).Select(x => x.ControllerType).ToArray();
 		}
 
 		/// <summary>

@@ -97,7 +97,7 @@ namespace SolmeTix
 			}
 
 			var factory = new TaskFactory(ExclusiveLoading ? _pair.ExclusiveScheduler : _pair.ConcurrentScheduler);
-			var outerTask = await factory.StartNew(async () => await loadFunc(token).ContinueWith((task) =>
+			var loadTask = await factory.StartNew(async () => await loadFunc(token).ContinueWith((task) =>
 				{
 					// A failed or cancelled load rethrows here, wrapped in an AggregateException,
 					// and the frame key is not set.
@@ -113,9 +113,7 @@ namespace SolmeTix
 
 			// StartNew with an async lambda yields a task of a task, so the inner task is awaited
 			// for the loaded value.
-			var innerTask = outerTask.ConfigureAwait(continueOnCapturedContext: true);
-			var result = await innerTask;
-			return result;
+			return await loadTask.ConfigureAwait(continueOnCapturedContext: true);
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -96,19 +96,8 @@ class ExternallyControlledInstance<T> : IInstanceManager<T>
                 }
             }
 
-            var instanceHolder = _instance;
-            if (instanceHolder is null)
-            {
-                return default;
-            }
-
-            object? instance2 = instanceHolder.Target;
-            if (instance2 == null)
-            {
-                return default(T);
-            }
-
-            return (T)instance2;
+            object? target = _instance.Target;
+            return target == null ? default(T) : (T)target;
         }
     }
 

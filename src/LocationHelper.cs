@@ -95,22 +95,22 @@ namespace SolmeTix
 
         public static LocationRect MakeWider(this LocationRect rect, double meters)
         {
-            double bTopLat = rect.TopLeft.Latitude;
-            double aLeftLong = rect.TopLeft.Longitude;
-            double aBottomLat = rect.BottomRight.Latitude;
-            double bRightLong = rect.BottomRight.Longitude;
+            double topLat = rect.TopLeft.Latitude;
+            double leftLong = rect.TopLeft.Longitude;
+            double bottomLat = rect.BottomRight.Latitude;
+            double rightLong = rect.BottomRight.Longitude;
 
             // Converts metres to kilometres and halves the value, so each side grows by meters / 2
             // and the total width grows by meters. For example, 1000 m adds 0.5 km on each side.
             double kms = meters / 2000.0;
 
-            bTopLat += KilometresToLatitudeDegrees(kms);
-            aBottomLat -= KilometresToLatitudeDegrees(kms);
+            topLat += KilometresToLatitudeDegrees(kms);
+            bottomLat -= KilometresToLatitudeDegrees(kms);
             // Longitude pads use the already-padded latitudes, not the original ones.
-            aLeftLong -= KilometresToLongitudeDegrees(kms, bTopLat);
-            bRightLong += KilometresToLongitudeDegrees(kms, aBottomLat);
+            leftLong -= KilometresToLongitudeDegrees(kms, topLat);
+            rightLong += KilometresToLongitudeDegrees(kms, bottomLat);
 
-            return new LocationRect(new Location(bTopLat, aLeftLong), new Location(aBottomLat, bRightLong));
+            return new LocationRect(new Location(topLat, leftLong), new Location(bottomLat, rightLong));
         }
     }
 }

@@ -159,23 +159,23 @@ namespace SolmeTix
             // Roots have no predecessor inside this group and are sorted by name then namespace
             // for a stable result. Type Foo in namespace A.B sorts by "Foo_A.B".
             var rootNodes = nodes.Where(x => !x.HigherPriorityTypes.Any(priorityDict.ContainsKey)).OrderBy(x => "{0}_{1}".FormatWith(x.Type.Name, x.Type.Namespace));
-            var stack = new List<Node>();
-            foreach (var node in rootNodes) SolvePriority(node, stack, priorityDict);
-            return stack;
+            var sorted = new List<Node>();
+            foreach (var node in rootNodes) SolvePriority(node, sorted, priorityDict);
+            return sorted;
         }
 
-        private void SolvePriority(Node node, List<Node> stack, Dictionary<Type, Node> nodes)
+        private void SolvePriority(Node node, List<Node> sorted, Dictionary<Type, Node> nodes)
         {
-            if (stack.Contains(node)) return;
+            if (sorted.Contains(node)) return;
             // A node is placed only after all its in-group predecessors, and the walk from the
             // last one places it. With A and B both before C, the walk from A skips C and the walk
             // from B adds it.
             foreach (var higherType in node.HigherPriorityTypes) 
-                if (nodes.ContainsKey(higherType) && !stack.Contains(nodes[higherType]))
+                if (nodes.ContainsKey(higherType) && !sorted.Contains(nodes[higherType]))
                     return;
-            stack.Add(node);
+            sorted.Add(node);
             foreach (var lowerType in node.LowerPriorityTypes.OrderBy(x => "{0}_{1}".FormatWith(x.Name, x.Namespace)))
-                if (nodes.ContainsKey(lowerType)) SolvePriority(nodes[lowerType], stack, nodes);
+                if (nodes.ContainsKey(lowerType)) SolvePriority(nodes[lowerType], sorted, nodes);
         }
         
         private void SetBeforeAllForHigherPriorityTypes(Node node, Dictionary<Type, Node> nodes)

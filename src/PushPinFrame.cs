@@ -82,10 +82,10 @@ namespace SolmeTix
 		{
 			// Copying the handler first keeps a listener that unsubscribes between the check and
 			// the call from causing a null reference.
-			var eve = PropertyChanged;
+			var handler = PropertyChanged;
 
-			if (eve != null)
-				eve(this, new PropertyChangedEventArgs(name));
+			if (handler != null)
+				handler(this, new PropertyChangedEventArgs(name));
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;

@@ -74,8 +74,6 @@ namespace SolmeTix
             {
                 if (this._options == value)
                     return;
-                // Value before the swap.
-                var otherProps = this.Value;
                 this._options = value;
                 // Remembered so SelectedItemIndex is only announced when the clamp below actually
                 // moved it.

@@ -33,8 +33,7 @@ namespace SolmeTix
         /// </summary>
         public void UpdateDisplayText()
         {
-            var displayText = GetDisplayText(_text);
-            this.DisplayText = displayText;
+            this.DisplayText = GetDisplayText(_text);
             FirePropertyChanged(nameof(DisplayText));
         }
         public void UpdateDisplayHint()

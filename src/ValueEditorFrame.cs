@@ -118,12 +118,12 @@ namespace SolmeTix
                     return;
                 this._value = value;
                 FirePropertyChanged(nameof(Value));
-                var _oldText = _text;
+                var oldText = _text;
                 // Text follows Value through the formatter. For example, setting 5 with the
                 // default formatter gives "5".
                 _text = this.ValueToString(_value);
                 // The display text follows Value even when the text is unchanged, as after typing.
-                if (_oldText != _text)
+                if (oldText != _text)
                     FirePropertyChanged(nameof(Text));
                 UpdateDisplayText();
             }
@@ -166,11 +166,11 @@ namespace SolmeTix
                     return;
                 _valueToString = value;
                 FirePropertyChanged(nameof(ValueToString));
-                var _oldText = _text;
+                var oldText = _text;
                 // Re-formats the current value with the new formatter and refreshes the display
                 // only if the text actually changed.
                 _text = this.ValueToString(_value);
-                if (_oldText == _text)
+                if (oldText == _text)
                     return;
                 FirePropertyChanged(nameof(Text));
                 UpdateDisplayText();
