@@ -168,7 +168,7 @@ namespace SolmeTix.ContentBuilder
                     result = map.GetOrDefault(argsKey);
                     if (result == null)
                     {
-                        var arr = new List<IBuildPart>();
+                        var matchingParts = new List<IBuildPart>();
                         foreach (var part in this._parts)
                         {
                             var argTypes = new Type[args.Length];
@@ -177,11 +177,11 @@ namespace SolmeTix.ContentBuilder
                             // Only the first call's runtime types decide membership. Later calls
                             // with an equal key reuse the result.
                             if (part.IsValidArgumentTypes(argTypes, resultType))
-                                arr.Add(part);
+                                matchingParts.Add(part);
                         }
                         // Keeps the _parts order, so the priority order carries over to every
                         // cached list.
-                        result = arr.Count > 0 ? arr.ToArray() : _emptyParts;
+                        result = matchingParts.Count > 0 ? matchingParts.ToArray() : _emptyParts;
                         map.TryAdd(argsKey, result);
                     }
                 }
@@ -216,7 +216,7 @@ namespace SolmeTix.ContentBuilder
                     result = map.GetOrDefault(argsKey);
                     if (result == null)
                     {
-                        var arr = new List<IBuildPart>();
+                        var matchingParts = new List<IBuildPart>();
                         foreach (var part in this._parts)
                         {
                             // One more slot than there are arguments, because the node's type
@@ -229,9 +229,9 @@ namespace SolmeTix.ContentBuilder
                             // Content builders always declare BuildResult as their result type, so
                             // only they pass this check. Factories are filtered out.
                             if (part.IsValidArgumentTypes(argTypes, ContentBuilder.BuildResultType))
-                                arr.Add(part);
+                                matchingParts.Add(part);
                         }
-                        result = arr.Count > 0 ? arr.ToArray() : _emptyParts;
+                        result = matchingParts.Count > 0 ? matchingParts.ToArray() : _emptyParts;
                         map.TryAdd(argsKey, result);
                     }
                 }

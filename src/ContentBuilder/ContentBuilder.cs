@@ -188,24 +188,25 @@ namespace SolmeTix.ContentBuilder
             return true;
         }
         //-------------------------------------------------------------------
-        private static bool IsCompatibleTypes(Type type1, Type type2, bool compatibleIfNull)
+        private static bool IsCompatibleTypes(Type targetType, Type sourceType, bool compatibleIfNull)
         {
-            // type1 is the type that must accept type2: the requested result type, or the part's
-            // declared argument type. Only type2 can be a null taken from a null argument.
-            if (type1 == null && type2 == null)
+            // targetType is the type that must accept sourceType: the requested result type, or
+            // the part's declared argument type. Only sourceType can be a null taken from a null
+            // argument.
+            if (targetType == null && sourceType == null)
                 return true;
 
-            if (type1 == null)
+            if (targetType == null)
                 return false;
 
-            var typeInfo1 = type1.GetTypeInfo();
-            if (type2 == null)
-                return compatibleIfNull && (!typeInfo1.IsValueType || type1.Name.StartsWith("Nullable"));
+            var targetTypeInfo = targetType.GetTypeInfo();
+            if (sourceType == null)
+                return compatibleIfNull && (!targetTypeInfo.IsValueType || targetType.Name.StartsWith("Nullable"));
 
-            var typeInfo2 = type2.GetTypeInfo();
-            // True when a value of type2 can be stored in type1. For an argument, this means the
-            // declared type accepts the runtime type.
-            return typeInfo1.IsAssignableFrom(typeInfo2);
+            var sourceTypeInfo = sourceType.GetTypeInfo();
+            // True when a value of sourceType can be stored in targetType. For an argument, this
+            // means the declared type accepts the runtime type.
+            return targetTypeInfo.IsAssignableFrom(sourceTypeInfo);
         }
     }
 

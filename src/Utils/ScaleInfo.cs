@@ -8,7 +8,7 @@ namespace SolmeTix.Utils
     public class ScaleInfo
     {
         /// <summary> 图片的原始宽高与按照比例缩放的外围显示框的宽高之间的Size比例信息</summary>
-        private SizeF cs;
+        private SizeF _aspectDiscrepancy;
 
         /// <summary> 图片的原始宽高与按照比例缩放的外围显示框的宽高之间的Size比例信息</summary>
         public SizeF AspectDiscrepancy
@@ -16,7 +16,7 @@ namespace SolmeTix.Utils
             // Setter only: the value can be assigned but not read back through this property.
             set
             {
-                this.cs = value;
+                this._aspectDiscrepancy = value;
             }
         }
         /// <summary> 外围显示框真实的缩放比例</summary>
