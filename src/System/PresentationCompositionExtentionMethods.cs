@@ -38,19 +38,19 @@ namespace System {
 			// view and frame types. Any other controller gets object for both.
 			var parameters = controllerType.GetGenericArguments(typeof(IBindingController<,>));
 
-			ControllerFactoryWrapper controller;
+			ControllerFactoryWrapper wrapper;
 			if (parameters.Length == 2) {
-				controller = new ControllerFactoryWrapper(controllerType,
+				wrapper = new ControllerFactoryWrapper(controllerType,
 													parameters[0],
 													parameters[1],
 													controllerFactory);
 			} else {
-				controller = new ControllerFactoryWrapper(controllerType,
+				wrapper = new ControllerFactoryWrapper(controllerType,
 													typeof(object),
 													typeof(object),
 													controllerFactory);
 			}
-			batch.RegisterInstance<IControllerFactory>(controller);
+			batch.RegisterInstance<IControllerFactory>(wrapper);
 		}
 
 		/// <summary>
@@ -78,35 +78,35 @@ namespace System {
 			// never also registered as a controller.
 			foreach (var type in ReflectionTypes.GetTypes(sourceAssembly)) {
 
-				var controllerType = ReflectionTypes.Get(type).GetTypeInfo();
+				var typeInfo = ReflectionTypes.Get(type).GetTypeInfo();
 
-				if (!controllerType.IsDefined(ignoreAttributeType, inherit: false)) {
-					if (controllerType.IsClass && !controllerType.IsAbstract && !controllerType.ContainsGenericParameters) {
-						if (controllerType.IsDefined(serviceAttributeType, inherit: false)) {
+				if (!typeInfo.IsDefined(ignoreAttributeType, inherit: false)) {
+					if (typeInfo.IsClass && !typeInfo.IsAbstract && !typeInfo.ContainsGenericParameters) {
+						if (typeInfo.IsDefined(serviceAttributeType, inherit: false)) {
 							var concreteType = ReflectionTypes.Get(type);
-							if (controllerType.IsDefined(replaceAttributeType, inherit: false)) {
-								foreach (var i in controllerType.ImplementedInterfaces) {
+							if (typeInfo.IsDefined(replaceAttributeType, inherit: false)) {
+								foreach (var i in typeInfo.ImplementedInterfaces) {
 									// Expression.New needs a parameterless constructor, so a
 									// [Service] class without one throws here. Each interface gets
 									// its own compiled factory, which builds a new object per
 									// call.
-									var factory = global::System.Linq.Expressions.Expression.Lambda<Func<object>>(global::System.Linq.Expressions.Expression.New(concreteType)).Compile();
+									var factory = Expression.Lambda<Func<object>>(Expression.New(concreteType)).Compile();
 									// Replace also drops registrations added for this interface
 									// earlier in this same loop by another type.
 									batch.Replace(i, factory);
 								}
 							} else {
-								foreach (var i in controllerType.ImplementedInterfaces) {
-									var factory = global::System.Linq.Expressions.Expression.Lambda<Func<object>>(global::System.Linq.Expressions.Expression.New(concreteType)).Compile();
+								foreach (var i in typeInfo.ImplementedInterfaces) {
+									var factory = Expression.Lambda<Func<object>>(Expression.New(concreteType)).Compile();
 									batch.Register(i, factory);
 								}
 							}
 
 						} else if (bindingControllerInterface
-													.IsAssignableFrom(controllerType)) {
+													.IsAssignableFrom(typeInfo)) {
 
 							var concreteType = ReflectionTypes.Get(type);
-							var factory = global::System.Linq.Expressions.Expression.Lambda<Func<IBindingController>>(global::System.Linq.Expressions.Expression.New(concreteType)).Compile();
+							var factory = Expression.Lambda<Func<IBindingController>>(Expression.New(concreteType)).Compile();
 							batch.RegisterController(concreteType, factory);
 						}
 					}
@@ -139,20 +139,17 @@ namespace System {
 				return new ControllerFactoryWrapper(controllerType,
 													parameters[0],
 													parameters[1],
-													() => (IBindingController)controllerFactory());
+													() => controllerFactory());
 			}
 			return new ControllerFactoryWrapper(controllerType,
 													typeof(object),
 													typeof(object),
-													() => (IBindingController)controllerFactory());
+													() => controllerFactory());
 
 		}
 
 
 
-		/// <summary>
-		/// FrameType holds the type passed as viewModelType.
-		/// </summary>
 		class ControllerFactoryWrapper : IControllerFactory, IPrioritizedObject {
 			public Type ControllerType { get; private set; }
 			public Type ViewType { get; private set; }
@@ -162,11 +159,11 @@ namespace System {
 			public ControllerFactoryWrapper(
 									Type controllerType,
 									Type viewType,
-									Type viewModelType,
+									Type frameType,
 									Func<IBindingController> factory) {
 				ControllerType = controllerType;
 				ViewType = viewType;
-				FrameType = viewModelType;
+				FrameType = frameType;
 				Factory = factory;
 			}
 

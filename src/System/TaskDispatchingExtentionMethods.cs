@@ -195,8 +195,7 @@ namespace System
 			// A fault handler is given, so this takes the fault-tracking path unless source has
 			// already succeeded. The returned task still faults. What happens to the fault is
 			// decided by the HandledTaskFault the handler returns.
-			return Continue<Threading.Tasks.Task<T>, T>(
-				self,
+			return self.Continue(
 				beforeResult: null,
 				result: antecedent => antecedent.Result,
 				token: default,
@@ -426,8 +425,8 @@ namespace System
 						// fault it too, and nothing is forwarded.
 						for (int i = 1; i < exceptions.Count; i++)
 						{
-							var aside = new Threading.Tasks.TaskCompletionSource(Threading.Tasks.TaskCreationOptions.AttachedToParent);
-							aside.SetException(((AggregateException)exceptions[i]).InnerExceptions);
+							var child = new Threading.Tasks.TaskCompletionSource(Threading.Tasks.TaskCreationOptions.AttachedToParent);
+							child.SetException(((AggregateException)exceptions[i]).InnerExceptions);
 						}
 					}
 				}

@@ -64,7 +64,7 @@ namespace System
 				{
 					// An argument equal to the parameter currently being checked is skipped, which
 					// stops recursion on self-referencing constraints such as T : IComparable<T>.
-					if (!(genericTypeArguments[i] == currentParamType) && !genericArguments[i].Is(genericTypeArguments[i], genericTypeArguments[i]))
+					if (genericTypeArguments[i] != currentParamType && !genericArguments[i].Is(genericTypeArguments[i], genericTypeArguments[i]))
 					{
 						return false;
 					}
@@ -95,7 +95,7 @@ namespace System
 				Type[] baseArguments = baseTypeInfo.GenericTypeArguments;
 				for (int j = 0; j < currentArguments.Length; j++)
 				{
-					if (!(baseArguments[j] == currentParamType) && !currentArguments[j].Is(baseArguments[j], baseArguments[j]))
+					if (baseArguments[j] != currentParamType && !currentArguments[j].Is(baseArguments[j], baseArguments[j]))
 					{
 						return false;
 					}

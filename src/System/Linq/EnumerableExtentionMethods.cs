@@ -60,7 +60,7 @@ namespace System.Linq
                 return true;
 
             // Any() may start enumerating a one-shot sequence, consuming its first element.
-            return collection.Any() == false;
+            return !collection.Any();
         }
 
         /// <summary>
