@@ -60,7 +60,7 @@ namespace SolmeTix.Presentation
 		object IDataPageVM.Data
 		{
             // Returns null for a null value; otherwise a value type is boxed.
-            get { return Data.Value == null ? null : (object)Data.Value; }
+            get { return Data.Value; }
 		}
 
 		#endregion

@@ -188,7 +188,7 @@ namespace SolmeTix.Presentation.Controllers
 		{
 			// During a refresh a failure shows no error panel, since the refresh is ended as
 			// unsuccessful instead.
-			if (Refreshing == false) 
+			if (!Refreshing)
 			{
                 ShowDataLoadingError (ex.Message);
 			}

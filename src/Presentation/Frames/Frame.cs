@@ -109,16 +109,16 @@ namespace SolmeTix
 		{
 			// The numerically greatest state across all rules wins, never lower than
 			// VisibleEnabled.
-			var temp = FrameState.VisibleEnabled;
+			var state = FrameState.VisibleEnabled;
 
 			if (_validatorsStateMap != null)
 				foreach (var s in _validatorsStateMap.Values)
-					temp = (FrameState)Math.Max((int)temp, (int)s);
+					state = (FrameState)Math.Max((int)state, (int)s);
 
 			if (UseInversedState)
-				temp = temp == FrameState.Invisible ? FrameState.VisibleEnabled : FrameState.Invisible;
+				state = state == FrameState.Invisible ? FrameState.VisibleEnabled : FrameState.Invisible;
 
-			State = temp;
+			State = state;
 		}
 
 		protected void FirePropertyChanged(string name)

@@ -32,10 +32,10 @@ namespace SolmeTix.Presentation.Frames.Controllers
                 // characters.
                 if (text.Length >= position.Key + 1)
                 {
-                    var dayChar = position.Value.ToString();
-                    var daySymbol = text.Substring(position.Key, 1);
-                    if (daySymbol != dayChar)
-                        text = text.Insert(position.Key, dayChar);
+                    var separator = position.Value.ToString();
+                    var typedChar = text.Substring(position.Key, 1);
+                    if (typedChar != separator)
+                        text = text.Insert(position.Key, separator);
                 }
             }
 
